@@ -1,0 +1,10 @@
+namespace ClerkLibrary.Common.Enums
+{
+    public enum NotifyMessageType
+    {
+        IdleTimeExceeded,
+        ProcessingTimeExceeded,
+        WaitTimeExceeded,
+        InAlarmTimeExceeded
+    }
+}

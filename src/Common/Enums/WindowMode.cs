@@ -1,0 +1,8 @@
+namespace ClerkLibrary.Common.Enums
+{
+    public enum WindowMode
+    {
+        Default,
+        Minimalistic
+    }
+}
