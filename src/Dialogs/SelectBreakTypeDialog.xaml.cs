@@ -35,7 +35,7 @@ namespace ClerkLibrary.Dialogs
         {
             if ( breakTypeList.SelectedItem == null)
             {
-                MessageBox.Show(Resources.NewServiceOrContinueMsg, Resources.AttentionMsg,
+                MessageBox.Show(Properties.Resources.NewServiceOrContinueMsg, Properties.Resources.AttentionMsg,
                         MessageBoxButton.OK, MessageBoxImage.Information);
                 return;
             }

@@ -34,7 +34,7 @@ namespace ClerkLibrary.Dialogs
         {
             if ( jobList.SelectedItem == null )
             {
-                MessageBox.Show(Resources.NewServiceOrContinueMsg, Resources.AttentionMsg,
+                MessageBox.Show(Properties.Resources.NewServiceOrContinueMsg, Properties.Resources.AttentionMsg,
                         MessageBoxButton.OK, MessageBoxImage.Information);
                 return;
             }

@@ -13,7 +13,7 @@ namespace ClerkLibrary.Dialogs
         {
             InitializeComponent();
             // The title is set here so both constructors get the localized title.
-            Title = Resources.SelectTransactionTitle;
+            Title = Properties.Resources.SelectTransactionTitle;
             transactionsList.Focus();
         }
 
@@ -37,7 +37,7 @@ namespace ClerkLibrary.Dialogs
         {
             if ( transactionsList.SelectedItem == null)
             {
-                MessageBox.Show(Resources.SelectTransactionOrContinueMsg, Resources.AttentionMsg,
+                MessageBox.Show(Properties.Resources.SelectTransactionOrContinueMsg, Properties.Resources.AttentionMsg,
                         MessageBoxButton.OK, MessageBoxImage.Information);
                 return;
             }

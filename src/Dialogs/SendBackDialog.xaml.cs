@@ -23,7 +23,7 @@ namespace ClerkLibrary.Dialogs
             DataContext = this;
             // SendBackDlgTitle raises no PropertyChanged, so later assignments would not update
             // the title.
-            SendBackDlgTitle = Resources.SendBackDlgTitle;
+            SendBackDlgTitle = Properties.Resources.SendBackDlgTitle;
             // The job list, disabled in XAML, is usable only while the checkbox is checked.
             chkBoxChangeJob.Checked += (s, e) => 
             {
@@ -49,9 +49,9 @@ namespace ClerkLibrary.Dialogs
             
             // The message names either the previous employee or the previous work place, matching
             // the redirect kind. A null ri throws here.
-            var by = redirectedToEmployee ? Resources.ByEmployeeMsg : Resources.ByWpMsg;
+            var by = redirectedToEmployee ? Properties.Resources.ByEmployeeMsg : Properties.Resources.ByWpMsg;
             var returnedFromId = redirectedToEmployee ? ri.PreviousEmployeeId : ri.PreviousWorkPlaceId;
-            Description = string.Format(Resources.SendBackInfoMsg, by, returnedFromId, Environment.NewLine);
+            Description = string.Format(Properties.Resources.SendBackInfoMsg, by, returnedFromId, Environment.NewLine);
         }
 
         /// <summary>

@@ -26,14 +26,14 @@ namespace ClerkLibrary.Dialogs
             int tm;
             if (!int.TryParse(textBoxTime.Text, out tm))
             {
-                MessageBox.Show(Resources.InvalidTimeValueMsg);
+                MessageBox.Show(Properties.Resources.InvalidTimeValueMsg);
                 return;
             }
 
             // Zero shows a notice, resets the field to 1 and keeps the dialog open.
             if (tm == 0)
             {
-                MessageBox.Show(string.Format(Resources.SuspendTimeInfoMsg, System.Environment.NewLine));
+                MessageBox.Show(string.Format(Properties.Resources.SuspendTimeInfoMsg, System.Environment.NewLine));
                 textBoxTime.Text = "1";
             }
             else

@@ -12,7 +12,7 @@ namespace ClerkLibrary.Dialogs
             InitializeComponent();
             // The title binds to AttentionMsg through this DataContext.
             DataContext = this;
-            AttentionMsg = Resources.AttentionMsg;
+            AttentionMsg = Properties.Resources.AttentionMsg;
         }
 
         public UncompletedJobDetected(string message)

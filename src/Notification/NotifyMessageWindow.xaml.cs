@@ -33,6 +33,8 @@ namespace ClerkLibrary.Notification
                     return;
                 }
 
+                // Handled, so the Button's own click does not run the command a second time.
+                e.Handled = true;
                 btn.Command.Execute(null);
                 CloseWindow();
             };

@@ -22,6 +22,8 @@ using ClerkLibrary.Logging;
 using ClerkLibrary.MaintainRecordManagement;
 using ClerkLibrary.Notification;
 using ClerkLibrary.Properties;
+using ClerkLibrary.StartupManagement;
+using ClerkLibrary.Utils;
 using System.Configuration;
 
 namespace ClerkLibrary.ViewModel
@@ -2550,7 +2552,7 @@ namespace ClerkLibrary.ViewModel
                     var rinfo = GetRedirectorInfo(CurrentCustomer.JobGuid);
                      var other =
                         employeeJob
-                            ? GetJobsForWorkplace(rinfo.PreviousWorkPlaceId).Where(j => j.CanProcess && j.ServiceId != CurrentCustomer.ServiceId).OrderByDescending(j => j.SortWeight)
+                            ? GetJobsForEmployee(rinfo.PreviousEmployeeId).Where(j => j.CanProcess && j.ServiceId != CurrentCustomer.ServiceId).OrderByDescending(j => j.SortWeight)
                             : GetJobsForWorkplace(rinfo.PreviousWorkPlaceId).Where(j => j.CanProcess && j.ServiceId != CurrentCustomer.ServiceId).OrderByDescending(j => j.SortWeight);
                     
                     SendBackDialog dialogWindow = new SendBackDialog(rinfo, other, employeeJob);
