@@ -1,5 +1,6 @@
 using System;
 using System.DirectoryServices;
+using System.Threading.Tasks;
 using ClerkLibrary.ActiveDirectoryManagement.Exceptions;
 
 namespace ClerkLibrary.ActiveDirectoryManagement
@@ -13,6 +14,10 @@ namespace ClerkLibrary.ActiveDirectoryManagement
         /// Путь LDAP: LDAP://сервер[:порт][/DN базы поиска]
         /// </summary>
         private string _path;
+        /// <summary>
+        /// Сколько секунд ждать ответа сервера
+        /// </summary>
+        private const int TimeoutSeconds = 5;
 
         /// <summary>
         /// Конструктор
@@ -45,12 +50,16 @@ namespace ClerkLibrary.ActiveDirectoryManagement
             {
                 using (DirectorySearcher searcher = new DirectorySearcher(new DirectoryEntry(_path), "(sAMAccountName=" + Environment.UserName + ")"))
                 {
-                    result = searcher.FindOne();
+                    // Поиск в Mono не знает тайм-аута: молчащий сервер ждал бы вечно
+                    Task<SearchResult> search = Task.Run(() => searcher.FindOne());
+                    if (!search.Wait(TimeSpan.FromSeconds(TimeoutSeconds)))
+                        throw new TimeoutException();
+                    result = search.Result;
                 }
             }
             catch (Exception ex)
             {
-                throw new ConnectionLDAPChannelException(_path + ": " + ex.Message + debugMessage);
+                throw new ConnectionLDAPChannelException(_path + ": " + ex.GetBaseException().Message + debugMessage);
             }
             if (result == null)
                 throw new LDAPUserSearchException("User '" + Environment.UserName + "'," + debugMessage);
