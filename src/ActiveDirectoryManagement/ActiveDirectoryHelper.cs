@@ -50,8 +50,9 @@ namespace ClerkLibrary.ActiveDirectoryManagement
             {
                 using (DirectorySearcher searcher = new DirectorySearcher(new DirectoryEntry(_path), "(sAMAccountName=" + Environment.UserName + ")"))
                 {
-                    // Поиск в Mono не знает тайм-аута: молчащий сервер ждал бы вечно
-                    Task<SearchResult> search = Task.Run(() => searcher.FindOne());
+                    // Поиск в Mono не знает тайм-аута: молчащий сервер ждал бы вечно.
+                    // Свой поток, а не пул: занятый пул не должен съедать время ожидания
+                    Task<SearchResult> search = Task.Factory.StartNew(() => searcher.FindOne(), TaskCreationOptions.LongRunning);
                     if (!search.Wait(TimeSpan.FromSeconds(TimeoutSeconds)))
                         throw new TimeoutException();
                     result = search.Result;
