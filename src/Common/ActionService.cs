@@ -58,12 +58,12 @@ namespace ClerkLibrary.Common
         }
 
         /// <summary>
-        /// Returns _instance when it is set, otherwise a newly constructed object with its own
-        /// channel.
+        /// Returns _instance when it is set, otherwise constructs it, with its own channel, and
+        /// keeps it for the following calls.
         /// </summary>
         public static ActionService Instance()
         {
-            return _instance ?? new ActionService();
+            return _instance ?? (_instance = new ActionService());
         }
 
         /// <summary>
@@ -97,8 +97,16 @@ namespace ClerkLibrary.Common
 
         public void CloseChannel()
         {
-            // Waits at most 5 seconds (0 days, 0 h, 0 min, 5 s) for the close to finish.
-            _channel.Close(new TimeSpan(0, 0, 0, 5));
+            // Waits at most 5 seconds (0 days, 0 h, 0 min, 5 s) for the close to finish. A faulted
+            // channel cannot be closed, so it is aborted instead.
+            try
+            {
+                _channel.Close(new TimeSpan(0, 0, 0, 5));
+            }
+            catch (Exception)
+            {
+                _channel.Abort();
+            }
             // Cleared so that the next Instance() call constructs a new object with a new channel.
             _instance = null;
         }

@@ -18,11 +18,13 @@ namespace ClerkLibrary.Cultures
         }
 
         /// <summary>
-        /// The supported list is static but filled only here, so ChangeCulture accepts no culture
-        /// until an instance has been created.
+        /// The supported list is static but filled only here, by the first instance, so
+        /// ChangeCulture accepts no culture until an instance has been created.
         /// </summary>
         public CultureResources()
         {
+            if (pSupportedCultures.Count != 0)
+                return;
             pSupportedCultures.Add(new CultureInfo("uk-UA"));
             pSupportedCultures.Add(new CultureInfo("ru-RU"));
         }

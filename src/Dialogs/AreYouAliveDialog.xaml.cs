@@ -52,6 +52,7 @@ namespace ClerkLibrary.Dialogs
                 }
             };
             Loaded += (s, e) => _countdownTimer.Start();
+            Closed += (s, e) => _countdownTimer.Stop();
         }
 
         void IAmAliveDontKickMe(object sender, RoutedEventArgs e)

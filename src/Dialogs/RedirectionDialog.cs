@@ -36,59 +36,69 @@ namespace ClerkLibrary.Dialogs
             this.InitializeComponent();
             this.chkSelectJob.Checked += (s, e) =>
                                              {
-                                                 // Reloads employees for the whole service centre,
-                                                 // dropping the current employee and inactive ones,
-                                                 // ordered by id.
-                                                 if (this._employees != null)
+                                                 try
                                                  {
-                                                     var employees = 
-                                                         ActionService.Instance().GetAllEmployees(this._currentWorkPlace.ServiceCenterId)
-                                                                      .Where(emp => emp.EmployeeId != _currentEmployeeId && emp.IsActive).OrderBy(emp => emp.EmployeeId);
+                                                     // Reloads employees for the whole service centre,
+                                                     // dropping the current employee and inactive ones,
+                                                     // ordered by id.
+                                                     if (this._employees != null)
+                                                     {
+                                                         var employees = 
+                                                             ActionService.Instance().GetAllEmployees(this._currentWorkPlace.ServiceCenterId)
+                                                                          .Where(emp => emp.EmployeeId != _currentEmployeeId && emp.IsActive).OrderBy(emp => emp.EmployeeId);
 
-                                                     // An empty list disables OK and returns before the
-                                                     // workplace branch runs, so the job list stays
-                                                     // disabled.
-                                                     if (employees.Count() == 0)
-                                                     {
-                                                         EnterBtnEnabled = false;
-                                                         return;
+                                                         // An empty list disables OK and returns before the
+                                                         // workplace branch runs, so the job list stays
+                                                         // disabled.
+                                                         if (employees.Count() == 0)
+                                                         {
+                                                             EnterBtnEnabled = false;
+                                                             return;
+                                                         }
+                                                         else
+                                                         {
+                                                             // Selecting index 0 raises SelectionChanged, which
+                                                             // loads that employee's jobs into the job list.
+                                                             comboEmployees.ItemsSource = employees;
+                                                             comboEmployees.SelectedIndex = 0;
+                                                             EnterBtnEnabled = true;
+                                                         }
                                                      }
-                                                     else
+
+                                                     if (this._workplaces != null)
                                                      {
-                                                         // Selecting index 0 raises SelectionChanged, which
-                                                         // loads that employee's jobs into the job list.
-                                                         comboEmployees.ItemsSource = employees;
-                                                         comboEmployees.SelectedIndex = 0;
-                                                         EnterBtnEnabled = true;
+                                                         // Reloads workplaces for the service centre,
+                                                         // dropping the current workplace.
+                                                         var workplaces =
+                                                             ActionService.Instance().GetAllWorkplaces(this._currentWorkPlace.ServiceCenterId)
+                                                                          .Where(wp => !(wp.WorkPlaceId == _currentWorkPlace.WorkPlaceId)).OrderBy(emp => emp.WorkPlaceId);
+
+                                                         if (workplaces.Count() == 0)
+                                                         {
+                                                             EnterBtnEnabled = false;
+                                                             return;
+                                                         }
+                                                         else
+                                                         {
+                                                             // This runs after the employee branch. When both
+                                                             // lists exist, the job list ends up showing the
+                                                             // first workplace's jobs.
+                                                             comboWorkPlaces.ItemsSource = workplaces;
+                                                             comboWorkPlaces.SelectedIndex = 0;
+                                                             EnterBtnEnabled = true;
+                                                         }
                                                      }
+
+                                                     jobList.IsEnabled = true;
+                                                     jobList.Focus();  
                                                  }
-
-                                                 if (this._workplaces != null)
+                                                 catch (Exception exception)
                                                  {
-                                                     // Reloads workplaces for the service centre,
-                                                     // dropping the current workplace.
-                                                     var workplaces =
-                                                         ActionService.Instance().GetAllWorkplaces(this._currentWorkPlace.ServiceCenterId)
-                                                                      .Where(wp => !(wp.WorkPlaceId == _currentWorkPlace.WorkPlaceId)).OrderBy(emp => emp.WorkPlaceId);
-
-                                                     if (workplaces.Count() == 0)
-                                                     {
-                                                         EnterBtnEnabled = false;
-                                                         return;
-                                                     }
-                                                     else
-                                                     {
-                                                         // This runs after the employee branch. When both
-                                                         // lists exist, the job list ends up showing the
-                                                         // first workplace's jobs.
-                                                         comboWorkPlaces.ItemsSource = workplaces;
-                                                         comboWorkPlaces.SelectedIndex = 0;
-                                                         EnterBtnEnabled = true;
-                                                     }
+                                                     // Warns as the selection handlers do, and takes the tick
+                                                     // back, which restores the caller's lists.
+                                                     MessageBox.Show(exception.Message, Properties.Resources.AttentionMsg, MessageBoxButton.OK, MessageBoxImage.Warning);
+                                                     chkSelectJob.IsChecked = false;
                                                  }
-
-                                                 jobList.IsEnabled = true;
-                                                 jobList.Focus();  
                                              };
             // Disables job selection and puts back the caller's lists, selecting the first entry
             // when the list is non-empty.

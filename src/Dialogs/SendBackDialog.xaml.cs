@@ -19,11 +19,11 @@ namespace ClerkLibrary.Dialogs
         public SendBackDialog()
         {
             InitializeComponent();
+            // SendBackDlgTitle raises no PropertyChanged, so it is set before the binding reads
+            // it; later assignments would not update the title.
+            SendBackDlgTitle = Properties.Resources.SendBackDlgTitle;
             // The XAML binds the title and description text to this window's own properties.
             DataContext = this;
-            // SendBackDlgTitle raises no PropertyChanged, so later assignments would not update
-            // the title.
-            SendBackDlgTitle = Properties.Resources.SendBackDlgTitle;
             // The job list, disabled in XAML, is usable only while the checkbox is checked.
             chkBoxChangeJob.Checked += (s, e) => 
             {

@@ -10,9 +10,10 @@ namespace ClerkLibrary.Dialogs
         public UncompletedJobDetected()
         {
             InitializeComponent();
-            // The title binds to AttentionMsg through this DataContext.
-            DataContext = this;
+            // The title binds to AttentionMsg through this DataContext. AttentionMsg raises no
+            // change event, so it is set before the binding reads it.
             AttentionMsg = Properties.Resources.AttentionMsg;
+            DataContext = this;
         }
 
         public UncompletedJobDetected(string message)

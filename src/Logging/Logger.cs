@@ -24,10 +24,10 @@ namespace ClerkLibrary.Logging
         [Conditional("DEBUG")]
         public void InitLog(ClerkWindowVM vm)
         {
-            // Removes the previous log so each session starts with a new header.
-            File.Delete(@"C:\ClerkDebugLog.txt");
             try
             {
+                // Removes the previous log so each session starts with a new header.
+                File.Delete(@"C:\ClerkDebugLog.txt");
                 using (StreamWriter sw = new StreamWriter(@"C:\ClerkDebugLog.txt", true))
                 {
                     sw.WriteLine("    TIMESTAMP                                 EVENT                         WORKPLACESTATE");

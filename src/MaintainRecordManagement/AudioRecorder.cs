@@ -29,6 +29,7 @@ namespace ClerkLibrary.MaintainRecordManagement
         private bool _isRecording;
         private WaveInEvent _waveSource = null;
         private string _wavBufferFilePath;
+        private Thread _recordingThread;
         public event EventHandler<UploadFileCompletedEventArgs> UploadCompleted;
 
         #endregion //Audio Encoding fields
@@ -82,23 +83,26 @@ namespace ClerkLibrary.MaintainRecordManagement
         {
             try
             {
-                // A call while recording is ignored. Both file names share the job guid, so
-                // SendAllToServer can group the WAV and AAC of one session together.
+                // A call while recording, or while the setup of a recording runs, is ignored. Both
+                // file names share the job guid, so SendAllToServer can group the WAV and AAC of
+                // one session together.
                 if (!_isRecording)
                 {
+                    _isRecording = true;
                     _bufferFileName = Path.Combine(BufferFileSavingPath, jobGuid + ".aac");
                     _wavBufferFilePath = Path.Combine(BufferFileSavingPath, jobGuid + ".wav");
                     // Setup runs on its own thread. Its failures are shown there in message boxes
-                    // and never reach the caller.
-                    var thread = new Thread(BeginRecord)
+                    // and never reach the caller; EndRecording waits for it.
+                    _recordingThread = new Thread(BeginRecord)
                     {
                         Name = "AudioRecordingThread!"
                     };
-                    thread.Start();
+                    _recordingThread.Start();
                 }
             }
             catch (Exception)
             {
+                _isRecording = false;
                 MessageBox.Show("Error in creating audio record thread! Method StartRecording class AudioRecorder");
             }
         }
@@ -120,13 +124,12 @@ namespace ClerkLibrary.MaintainRecordManagement
                         throw new NoConnectedDevicesException("Method BeginRecord class AudioRecorder");
                     }
                     _waveSource.DataAvailable += WaveSource_DataAvailable;
+                    // The device is released once capture has stopped.
+                    _waveSource.RecordingStopped += (s, e) => ((WaveInEvent)s).Dispose();
                     // The writer has to exist before capture starts, because DataAvailable writes
                     // into it.
                     _waveFileWriter = new WaveFileWriter(_wavBufferFilePath, _waveSource.WaveFormat);
                     _waveSource.StartRecording();
-                    // Set only after capture has started, so EndRecording does nothing when setup
-                    // failed.
-                    _isRecording = true;
                 }
                 else
                 {
@@ -135,10 +138,19 @@ namespace ClerkLibrary.MaintainRecordManagement
             }
             catch (ImpossibleToEncodeException)
             {
+                // Cleared on failure, so EndRecording does nothing and the next StartRecording
+                // can begin.
+                _isRecording = false;
                 MessageBox.Show("Method BeginRecord class AudioRecorder");
             }
             catch (Exception e)
             {
+                // What setup opened before it failed is closed again.
+                if (_waveFileWriter != null)
+                    _waveFileWriter.Dispose();
+                if (_waveSource != null)
+                    _waveSource.Dispose();
+                _isRecording = false;
                 MessageBox.Show("Error in trying to start audio recording! " + e.Message);
             }
         }
@@ -146,9 +158,12 @@ namespace ClerkLibrary.MaintainRecordManagement
         public void EndRecording(string serverUri, string controllerActionUri, string orgKey, Employee emp, int srvCenterId)
         {
             // Stopping, converting and uploading run on a background task, so this method returns
-            // before any of it is done.
+            // before any of it is done. The task first waits for the setup of the recording.
+            var setup = _recordingThread;
             Task.Factory.StartNew(() =>
             {
+                if (setup != null)
+                    setup.Join();
                 if (!_isRecording)
                 {
                     return;
@@ -183,7 +198,7 @@ namespace ClerkLibrary.MaintainRecordManagement
                     }
                     catch (Exception e)
                     {
-                        throw e;
+                        MessageBox.Show("Error in trying to end audio recording! " + e.Message);
                     }
                     finally
                     {
@@ -217,12 +232,11 @@ namespace ClerkLibrary.MaintainRecordManagement
 
             using (var client = new WebClient())
             {
-                // Values are joined as they are. The fullName parameter is LastName, a '%' and
-                // FirstName.
+                // The fullName parameter is LastName, a '%' and FirstName, escaped for the query.
                 var completeUploadUrl = serverUri + "//" + controllerActionUri + "?orgKey=" + orgKey +
-                        string.Format("&employeeId={0}&fullName={1}%{2}&postId={3}&srvCenterId={4}", emp.EmployeeId,
-                                                                                     emp.LastName,
-                                                                                     emp.FirstName,
+                        string.Format("&employeeId={0}&fullName={1}%25{2}&postId={3}&srvCenterId={4}", emp.EmployeeId,
+                                                                                     Uri.EscapeDataString(emp.LastName),
+                                                                                     Uri.EscapeDataString(emp.FirstName),
                                                                                      emp.PostId,
                                                                                      srvCenterId);
                 if (!onOperatorLogin)
@@ -231,11 +245,14 @@ namespace ClerkLibrary.MaintainRecordManagement
                     {
                         client.UploadFileCompleted += OnFileUploadCompleted;
                         client.UploadProgressChanged += OnUploadProgressChanged;
-                        client.UploadFileAsync(new Uri(completeUploadUrl), _bufferFileName);
+                        // The files of this session go with the upload, since a new recording may
+                        // have replaced the fields by the time it completes.
+                        client.UploadFileAsync(new Uri(completeUploadUrl), null, _bufferFileName, new[] { _bufferFileName, _wavBufferFilePath });
                     }
-                    catch
+                    catch (Exception)
                     {
-
+                        // Passed on to EndRecording, which shows it.
+                        throw;
                     }
                 }
                 else
@@ -275,16 +292,18 @@ namespace ClerkLibrary.MaintainRecordManagement
         }
 
         /// <summary>
-        /// On success both buffer files are deleted and the handlers are detached. On error the
-        /// files are kept for the login-time pass. UploadCompleted is raised in both cases, with
-        /// e.Error set on failure.
+        /// On success both buffer files of the uploaded session are deleted and the handlers are
+        /// detached. On error the files are kept for the login-time pass. UploadCompleted is
+        /// raised in both cases, with e.Error set on failure.
         /// </summary>
         private void OnFileUploadCompleted(object sender, UploadFileCompletedEventArgs e)
         {
             if (e.Error == null)
             {
-                File.Delete(_bufferFileName);
-                File.Delete(_wavBufferFilePath);
+                foreach (var file in (string[])e.UserState)
+                {
+                    File.Delete(file);
+                }
                 (sender as WebClient).UploadFileCompleted -= OnFileUploadCompleted;
                 (sender as WebClient).UploadProgressChanged -= OnUploadProgressChanged;
             }

@@ -495,6 +495,12 @@ namespace ClerkLibrary.ViewModel
             // The wait timeout is never shorter than 5 s.
             _clientCallTimer.Interval = TimeSpan.FromSeconds(Math.Max(WorkPlaceParameters.MaxTimeToStart, MinWaitTime));
 
+            // This is a static event, so the handler keeps this instance referenced for as long as
+            // the process runs.
+            Microsoft.Win32.SystemEvents.PowerModeChanged += (s, e) => {
+                this.EnterSleepMode(e);
+            };
+
             // With notifications disabled no manager is created. Every later use checks for null.
             if (!WorkPlaceParameters.ShowNotifications)
                 return;
@@ -509,12 +515,6 @@ namespace ClerkLibrary.ViewModel
                 LastActionTime = DateTime.Now;
                 _lastTimeWorkplaceWasNotIdle = LastActionTime;
                 _alarmDisconnectTime = DateTime.Now.AddSeconds(WorkPlaceParameters.TimeInAlarm * WorkPlaceParameters.CountTimeIdle);
-            };
-
-            // This is a static event, so the handler keeps this instance referenced for as long as
-            // the process runs.
-            Microsoft.Win32.SystemEvents.PowerModeChanged += (s, e) => {
-                this.EnterSleepMode(e);
             };
 
         }
@@ -607,8 +607,8 @@ namespace ClerkLibrary.ViewModel
                     }
                 }
 
-                // This default instance is kept when GetQueueState throws. With it, the
-                // uncompleted check at the end of the pass reads whatever a new QueueState holds.
+                // This default instance is replaced when GetQueueState succeeds, or when the catch
+                // below logs in again and reads the state once more.
                 var queueState = new QueueState();
                 try
                 {
@@ -658,7 +658,8 @@ namespace ClerkLibrary.ViewModel
                 catch (Exception)
                 {
                     // When the poll fails but the server still reports Idle, log in again with the
-                    // cached credentials. Otherwise the rethrow reaches the outer empty catch, and
+                    // cached credentials, and read the uncompleted count the re-armed check needs.
+                    // Otherwise the rethrow reaches the outer catch, which waits a second before
                     // the loop carries on with the next pass.
                     if (GetWorkPlaceState() == (int)WorkPlaceState.Idle)
                     {
@@ -668,6 +669,7 @@ namespace ClerkLibrary.ViewModel
                         CurrentEmployee = String.Format("{0} {1}", emoloyee.FirstName, emoloyee.LastName);
                         _currentEmployeeId = emoloyee.EmployeeId;
                         WorkPlaceState = WorkPlaceState.Idle;
+                        queueState = ActionService.Instance().GetQueueState(PlaceInfo.ServiceCenterId, PlaceInfo.WorkPlaceId);
                     }
                     else
                     {
@@ -777,13 +779,13 @@ namespace ClerkLibrary.ViewModel
                  }
                 catch
                 {
-                   
+                    Thread.Sleep(1000);
                 }
             }
             EndThread = true;
         }
 
-        public bool EndThread { get; set; }
+        public bool EndThread { get; set; } = true;
 
         public bool QueueCheckNeeded
         {
@@ -1990,7 +1992,8 @@ namespace ClerkLibrary.ViewModel
                     SaveLogin();
                     QueueCheckNeeded = true;
                     // A new poll thread is started for each login. Logoff stops it through
-                    // QueueCheckNeeded and waits on EndThread.
+                    // QueueCheckNeeded and waits on EndThread, which is reset for this thread.
+                    EndThread = false;
                     _queueStateThread = new Thread(QueueCheck) { Name = "QueueStateThread" };
                     _queueStateThread.Start();
                     // Pending recordings are uploaded in the background after a 5 s delay. The
@@ -2314,6 +2317,8 @@ namespace ClerkLibrary.ViewModel
 
         private void DropDeadCustomerExecute()
         {
+            // Stops auto-recall first, as DropCustomerExecute does.
+            _clientReCallTimer.Stop();
             try
             {
                 var dialogWindow = new AddCommentDialog(Resources.DropCustomerDlgTitile, Resources.CommentLabel,
@@ -2536,6 +2541,22 @@ namespace ClerkLibrary.ViewModel
             }
         }
 
+        /// <summary>
+        /// For the catch of a job command, which has no handler around it: a failure to close
+        /// the recording is alerted, not thrown out of the command.
+        /// </summary>
+        private void TryCompleteAudioRecordAndSendToServer()
+        {
+            try
+            {
+                CompleteAudioRecordAndSendToServer();
+            }
+            catch (Exception ex)
+            {
+                Alert(ex);
+            }
+        }
+
         private void CompleteJobExecute()
         {
             try
@@ -2649,7 +2670,7 @@ namespace ClerkLibrary.ViewModel
             {
                 // The recording is closed and uploaded even when completing fails, so a visit's
                 // audio is not left open.
-                CompleteAudioRecordAndSendToServer();
+                TryCompleteAudioRecordAndSendToServer();
                 Alert(ex);
             }
         }
@@ -2680,7 +2701,7 @@ namespace ClerkLibrary.ViewModel
             }
             catch (Exception ex)
             {
-                CompleteAudioRecordAndSendToServer();
+                TryCompleteAudioRecordAndSendToServer();
                 Alert(ex);
             }
         }
@@ -2709,7 +2730,7 @@ namespace ClerkLibrary.ViewModel
             }
             catch (Exception ex)
             {
-                CompleteAudioRecordAndSendToServer();
+                TryCompleteAudioRecordAndSendToServer();
                 Alert(ex);
             }
         }
@@ -2776,7 +2797,7 @@ namespace ClerkLibrary.ViewModel
             }
             catch (Exception ex)
             {
-                CompleteAudioRecordAndSendToServer();
+                TryCompleteAudioRecordAndSendToServer();
                 Alert(ex);
             }
         }
@@ -2790,7 +2811,7 @@ namespace ClerkLibrary.ViewModel
         {
             try
             {
-                var dialogWindow = new JobChangeDialog(Resources.ChangeServiceDlgTitle, GetJobs(CurrentCustomer.CustomerTypeId).OrderByDescending(j => j.CanProcess).OrderByDescending(j => j.SortWeight));
+                var dialogWindow = new JobChangeDialog(Resources.ChangeServiceDlgTitle, GetJobs(CurrentCustomer.CustomerTypeId).OrderByDescending(j => j.CanProcess).ThenByDescending(j => j.SortWeight));
                 if (!Convert.ToBoolean(dialogWindow.ShowDialog())) return;
 
                 var serv = (JobInfo)dialogWindow.jobList.SelectedItem;
@@ -2813,6 +2834,7 @@ namespace ClerkLibrary.ViewModel
                     // refreshes ExecutingJob with the new service name.
                     var customer = CurrentCustomer.Clone();
                     customer.ServiceName = serv.ServiceName;
+                    customer.ServiceId = serv.ServiceId;
                     CurrentCustomer = customer;
                     WorkPlaceState = WorkPlaceState.Processing;
                     OnRequestFocus(null);

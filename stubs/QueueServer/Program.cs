@@ -27,6 +27,9 @@ namespace QueueServer
         /// <summary>Where each uploaded recording is stored under its file name.</summary>
         public string UploadFolder { get; private set; }
 
+        /// <summary>The fullName (LastName%FirstName) of the last stored upload.</summary>
+        public string UploaderName { get; private set; }
+
         public Uri Address { get; private set; }
 
         public QueueServerHost()
@@ -82,6 +85,7 @@ namespace QueueServer
                     int start = text.IndexOf("\r\n\r\n") + 4, end = text.IndexOf(boundary, start);
                     string name = Path.GetFileName(Regex.Match(text.Substring(0, start), "filename=\"([^\"]+)\"").Groups[1].Value);
                     File.WriteAllBytes(Path.Combine(UploadFolder, name), body.ToArray().Skip(start).Take(end - start).ToArray());
+                    UploaderName = request.QueryString["fullName"];
                 }
             }
             catch (Exception)

@@ -376,5 +376,17 @@ namespace ClerkLibrary.Tests
                 Assert.StartsWith("Не найдено: ", Assert.IsAssignableFrom<FaultException>(e.InnerException).Message);
             }
         }
+
+        [Fact]
+        public void OneInstanceServesEveryCallUntilItsChannelIsClosed()
+        {
+            var service = ActionService.Instance();
+            Assert.Same(service, ActionService.Instance());
+
+            service.CloseChannel();
+
+            Assert.NotSame(service, A);
+            Assert.Equal(WorkPlaceState.LoggedOff, State(1));
+        }
     }
 }

@@ -4,6 +4,7 @@ using System.IO;
 using System.Linq;
 using System.Net;
 using System.Net.Sockets;
+using System.Reflection;
 using System.Threading;
 using ClerkLibrary.ActionServiceReference;
 using ClerkLibrary.MaintainRecordManagement;
@@ -18,7 +19,8 @@ namespace ClerkLibrary.Tests
     [Collection("QueueServer")]
     public class AudioRecorderTests
     {
-        private static readonly Employee Clerk = new Employee { EmployeeId = 1, FirstName = "Иван", LastName = "Иванов", PostId = 1 };
+        // A first name that starts with two hex digits: unescaped after the '%', it reads as a byte.
+        private static readonly Employee Clerk = new Employee { EmployeeId = 1, FirstName = "Ada", LastName = "Иванова", PostId = 1 };
         private readonly QueueServerFixture _fixture;
 
         public AudioRecorderTests(QueueServerFixture fixture)
@@ -36,6 +38,15 @@ namespace ClerkLibrary.Tests
             return folder;
         }
 
+        private static int FreePort()
+        {
+            var free = new TcpListener(IPAddress.Loopback, 0);
+            free.Start();
+            int port = ((IPEndPoint)free.LocalEndpoint).Port;
+            free.Stop();
+            return port;
+        }
+
         [Fact]
         public void PendingRecordingsAreUploadedAtLoginAndTheirFilesDeleted()
         {
@@ -49,6 +60,7 @@ namespace ClerkLibrary.Tests
 
             Assert.True(QueueServerFixture.WaitFor(() => Directory.GetFiles(folder).Length == 0));
             Assert.Equal(sent, names.Select(n => File.ReadAllBytes(Path.Combine(_fixture.Host.UploadFolder, n + ".aac"))));
+            Assert.Equal("Иванова%Ada", _fixture.Host.UploaderName);
             Directory.Delete(folder);
         }
 
@@ -56,15 +68,45 @@ namespace ClerkLibrary.Tests
         public void FailedUploadKeepsTheFiles()
         {
             string folder = Recordings(Guid.NewGuid().ToString());
-            var free = new TcpListener(IPAddress.Loopback, 0);
-            free.Start();
-            int port = ((IPEndPoint)free.LocalEndpoint).Port;
-            free.Stop();
 
-            new AudioRecorder { BufferFileSavingPath = folder }.SendAllToServer("http://127.0.0.1:" + port, "AudioRecords/Upload", QueueServerFixture.OrgGuid, Clerk, 1, true);
+            new AudioRecorder { BufferFileSavingPath = folder }.SendAllToServer("http://127.0.0.1:" + FreePort(), "AudioRecords/Upload", QueueServerFixture.OrgGuid, Clerk, 1, true);
             Thread.Sleep(1000);
 
             Assert.Equal(2, Directory.GetFiles(folder).Length);
+            Directory.Delete(folder, true);
+        }
+
+        [Fact]
+        public void UploadOfASessionDeletesItsOwnFilesWhenTheNextRecordingHasBegun()
+        {
+            string[] names = { Guid.NewGuid().ToString(), Guid.NewGuid().ToString() };
+            string folder = Recordings(names);
+            var recorder = new AudioRecorder { BufferFileSavingPath = folder };
+            // The two buffer paths that StartRecording sets for a job.
+            Action<string> recording = name =>
+            {
+                foreach (string ext in new[] { "aac", "wav" })
+                    typeof(AudioRecorder).GetField(ext == "aac" ? "_bufferFileName" : "_wavBufferFilePath", BindingFlags.NonPublic | BindingFlags.Instance)
+                        .SetValue(recorder, Path.Combine(folder, name + "." + ext));
+            };
+            var completed = new ManualResetEventSlim();
+            recorder.UploadCompleted += (s, e) => completed.Set();
+            int port = FreePort();
+            var admin = new HttpListener();
+            admin.Prefixes.Add("http://127.0.0.1:" + port + "/");
+            admin.Start();
+            var arrived = admin.GetContextAsync();
+
+            recording(names[0]);
+            recorder.SendAllToServer("http://127.0.0.1:" + port, "AudioRecords/Upload", QueueServerFixture.OrgGuid, Clerk, 1);
+            var upload = arrived.Result;
+            upload.Request.InputStream.CopyTo(Stream.Null);
+            recording(names[1]);
+            upload.Response.Close();
+
+            Assert.True(completed.Wait(10000));
+            Assert.Equal(new[] { names[1] + ".aac", names[1] + ".wav" }, Directory.GetFiles(folder).Select(Path.GetFileName).OrderBy(f => f));
+            admin.Close();
             Directory.Delete(folder, true);
         }
     }
