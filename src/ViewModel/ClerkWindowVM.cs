@@ -414,7 +414,7 @@ namespace ClerkLibrary.ViewModel
                                            {
                                                if (WorkPlaceState == WorkPlaceState.Processing)
                                                {                                               
-                                                   CompleteAudioRecordAndSendToServer();
+                                                   TryCompleteAudioRecordAndSendToServer();
                                                }
 
                                                Logoff(DisconnectReason.IdleNotificationCountExceeded);
@@ -430,7 +430,7 @@ namespace ClerkLibrary.ViewModel
                     {
                         if (WorkPlaceState == WorkPlaceState.Processing)
                         {
-                            CompleteAudioRecordAndSendToServer();
+                            TryCompleteAudioRecordAndSendToServer();
                         }
 
                         Logoff(DisconnectReason.InAlarmCountExceeded);
@@ -2542,8 +2542,8 @@ namespace ClerkLibrary.ViewModel
         }
 
         /// <summary>
-        /// For the catch of a job command, which has no handler around it: a failure to close
-        /// the recording is alerted, not thrown out of the command.
+        /// For a timer tick, or the catch of a job command, which have no handler around them: a
+        /// failure to close the recording is alerted, not thrown out of them.
         /// </summary>
         private void TryCompleteAudioRecordAndSendToServer()
         {
