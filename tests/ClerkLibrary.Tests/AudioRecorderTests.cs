@@ -3,7 +3,6 @@ using System.Configuration;
 using System.IO;
 using System.Linq;
 using System.Net;
-using System.Net.Sockets;
 using System.Reflection;
 using System.Threading;
 using ClerkLibrary.ActionServiceReference;
@@ -38,15 +37,6 @@ namespace ClerkLibrary.Tests
             return folder;
         }
 
-        private static int FreePort()
-        {
-            var free = new TcpListener(IPAddress.Loopback, 0);
-            free.Start();
-            int port = ((IPEndPoint)free.LocalEndpoint).Port;
-            free.Stop();
-            return port;
-        }
-
         [Fact]
         public void PendingRecordingsAreUploadedAtLoginAndTheirFilesDeleted()
         {
@@ -69,7 +59,7 @@ namespace ClerkLibrary.Tests
         {
             string folder = Recordings(Guid.NewGuid().ToString());
 
-            new AudioRecorder { BufferFileSavingPath = folder }.SendAllToServer("http://127.0.0.1:" + FreePort(), "AudioRecords/Upload", QueueServerFixture.OrgGuid, Clerk, 1, true);
+            new AudioRecorder { BufferFileSavingPath = folder }.SendAllToServer("http://127.0.0.1:" + SlapdFixture.FreePort(), "AudioRecords/Upload", QueueServerFixture.OrgGuid, Clerk, 1, true);
             Thread.Sleep(1000);
 
             Assert.Equal(2, Directory.GetFiles(folder).Length);
@@ -91,7 +81,7 @@ namespace ClerkLibrary.Tests
             };
             var completed = new ManualResetEventSlim();
             recorder.UploadCompleted += (s, e) => completed.Set();
-            int port = FreePort();
+            int port = SlapdFixture.FreePort();
             var admin = new HttpListener();
             admin.Prefixes.Add("http://127.0.0.1:" + port + "/");
             admin.Start();
