@@ -38,7 +38,7 @@ namespace ClerkLibrary.StartupManagement
             return GetProtocolType() == IcaProtocol;
         }
 
-        public static string GetTсClientHostName()
+        public static string GetTcClientHostName()
         {
             return Query(WtsClientName, Marshal.PtrToStringUni) ?? string.Empty;
         }
@@ -46,7 +46,7 @@ namespace ClerkLibrary.StartupManagement
         /// <summary>
         /// A thin client reports its address the same way a terminal client does.
         /// </summary>
-        public static string GetTсClientAddress()
+        public static string GetTcClientAddress()
         {
             return GetTsClientAddress();
         }

@@ -454,8 +454,8 @@ namespace ClerkLibrary.ViewModel
             // name and its first gateway IPv4.
             if (SessionInformation.IsRunningMTClient())
             {
-                machineName = SessionInformation.GetTсClientHostName();
-                machineIp = SessionInformation.GetTсClientAddress();
+                machineName = SessionInformation.GetTcClientHostName();
+                machineIp = SessionInformation.GetTcClientAddress();
             }
             else if (SessionInformation.IsRunningLocally())
             {
