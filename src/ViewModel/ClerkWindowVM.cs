@@ -93,7 +93,7 @@ namespace ClerkLibrary.ViewModel
         #region Private fields
 
         private string _breakType;
-        private ActiveDirectoryManagement.ADSmallUserDetail _smallUserDetail;
+        private ADSmallUserDetail _smallUserDetail;
         private AudioRecorder _recorder;
         /// <summary>
         /// Compared with LastErrorText so the uncompleted-jobs message is shown once per
@@ -241,32 +241,27 @@ namespace ClerkLibrary.ViewModel
 
         public void OnRequestClose(EventArgs e)
         {
-            var handler = RequestClose;
-            handler?.Invoke(this, e);
+            RequestClose?.Invoke(this, e);
         }
 
         public void OnRequestShow(EventArgs e)
         {
-            var handler = RequestShow;
-            handler?.Invoke(this, e);
+            RequestShow?.Invoke(this, e);
         }
 
         public void OnRequestFocus(EventArgs e)
         {
-            var handler = RequestFocus;
-            handler?.Invoke(this, e);
+            RequestFocus?.Invoke(this, e);
         }
 
         public void OnRequestHide(EventArgs e)
         {
-            var handler = RequestHide;
-            handler?.Invoke(this, e);
+            RequestHide?.Invoke(this, e);
         }
 
         public void OnRequestToggleIcon(EventArgs e)
         {
-            var handler = RequestToggleIcon;
-            handler?.Invoke(this, e);
+            RequestToggleIcon?.Invoke(this, e);
         }
 
         #endregion
@@ -459,8 +454,7 @@ namespace ClerkLibrary.ViewModel
             }
             else if (SessionInformation.IsRunningLocally())
             {
-                var ip = GetNonVirtualIp();
-                machineIp = ip != null ? ip.ToString() : "0.0.0.0";
+                machineIp = GetNonVirtualIp() ?? "0.0.0.0";
             }
             else
             {
@@ -525,8 +519,6 @@ namespace ClerkLibrary.ViewModel
         /// </summary>
         private string GetNonVirtualIp()
         {
-            string ip = null;
-
             foreach (NetworkInterface networkInterface in NetworkInterface.GetAllNetworkInterfaces())
             {
                 if (networkInterface.GetIPProperties().GatewayAddresses.FirstOrDefault() != null)
@@ -538,15 +530,14 @@ namespace ClerkLibrary.ViewModel
                         {
                             if (ipInfo.Address.AddressFamily == AddressFamily.InterNetwork)
                             {
-                                ip = ipInfo.Address.ToString();
-                                return ip;
+                                return ipInfo.Address.ToString();
                             }
                         }
                     }
                 }
             }
 
-            return ip;
+            return null;
         }
 
         /// <summary>
@@ -583,11 +574,11 @@ namespace ClerkLibrary.ViewModel
                         // CheckForUncompleted re-arms the uncompleted-jobs prompt below.
                         if (state == (int) WorkPlaceState.Idle)
                         {
-                            var emoloyee = ActionService.Instance().Login(PlaceInfo.ServiceCenterId,
+                            var employee = ActionService.Instance().Login(PlaceInfo.ServiceCenterId,
                                                                           PlaceInfo.WorkPlaceId, _login, _password);
                             CheckForUncompleted = true;
-                            CurrentEmployee = String.Format("{0} {1}", emoloyee.FirstName, emoloyee.LastName);
-                            _currentEmployeeId = emoloyee.EmployeeId;
+                            CurrentEmployee = String.Format("{0} {1}", employee.FirstName, employee.LastName);
+                            _currentEmployeeId = employee.EmployeeId;
                             WorkPlaceState = WorkPlaceState.Idle;
                         }
                         // The flag is cleared only after a state was read, so the button panel and
@@ -663,11 +654,11 @@ namespace ClerkLibrary.ViewModel
                     // the loop carries on with the next pass.
                     if (GetWorkPlaceState() == (int)WorkPlaceState.Idle)
                     {
-                        var emoloyee = ActionService.Instance().Login(PlaceInfo.ServiceCenterId,
+                        var employee = ActionService.Instance().Login(PlaceInfo.ServiceCenterId,
                                                                           PlaceInfo.WorkPlaceId, _login, _password);
                         CheckForUncompleted = true;
-                        CurrentEmployee = String.Format("{0} {1}", emoloyee.FirstName, emoloyee.LastName);
-                        _currentEmployeeId = emoloyee.EmployeeId;
+                        CurrentEmployee = String.Format("{0} {1}", employee.FirstName, employee.LastName);
+                        _currentEmployeeId = employee.EmployeeId;
                         WorkPlaceState = WorkPlaceState.Idle;
                         queueState = ActionService.Instance().GetQueueState(PlaceInfo.ServiceCenterId, PlaceInfo.WorkPlaceId);
                     }
@@ -747,7 +738,7 @@ namespace ClerkLibrary.ViewModel
                             break;
                     }
                 }
-                Thread.Sleep(1000);
+                Thread.Sleep(TimeSpan.FromSeconds(QueueRefreshPeriod));
                 // Once the server has reported zero uncompleted jobs, CheckForUncompleted is false
                 // and this part is skipped until a login or a reconnection sets it again.
                 if (!CheckForUncompleted)
@@ -1881,7 +1872,7 @@ namespace ClerkLibrary.ViewModel
                 }
 
 
-                ActiveDirectoryManagement.AutoAuthorizer AccessManager;
+                AutoAuthorizer AccessManager;
 
                 if (LDAPServer != null)
                 {
@@ -1954,14 +1945,14 @@ namespace ClerkLibrary.ViewModel
         {
             try
             {
-                Employee other = null;
+                Employee employee = null;
 
                 if (PlaceInfo.LDAPAuth != WorkPlaceAutoLoginType.NoAutoLogin)
                 {
                     if (_smallUserDetail != null)
                     {
-                        other = ActionService.Instance().LoginAD(PlaceInfo.ServiceCenterId, PlaceInfo.WorkPlaceId, _smallUserDetail.LoginName, _smallUserDetail.FirstName, 
-                                                                 _smallUserDetail.LastName, _smallUserDetail.InitialName, _smallUserDetail.PostId);
+                        employee = ActionService.Instance().LoginAD(PlaceInfo.ServiceCenterId, PlaceInfo.WorkPlaceId, _smallUserDetail.LoginName, _smallUserDetail.FirstName, 
+                                                                    _smallUserDetail.LastName, _smallUserDetail.InitialName, _smallUserDetail.PostId);
                     }
                     else
                     {
@@ -1975,18 +1966,18 @@ namespace ClerkLibrary.ViewModel
                     {
                         _login = dialogWindow.Login;
                         _password = dialogWindow.Password;
-                        other = ActionService.Instance().Login(PlaceInfo.ServiceCenterId, PlaceInfo.WorkPlaceId, dialogWindow.Login, dialogWindow.Password);
+                        employee = ActionService.Instance().Login(PlaceInfo.ServiceCenterId, PlaceInfo.WorkPlaceId, dialogWindow.Login, dialogWindow.Password);
                     }
                 }
                 else
                 {
-                    other = ActionService.Instance().Login(PlaceInfo.ServiceCenterId, PlaceInfo.WorkPlaceId, "1", "1");
+                    employee = ActionService.Instance().Login(PlaceInfo.ServiceCenterId, PlaceInfo.WorkPlaceId, "1", "1");
                 }
-                if (other != null)
+                if (employee != null)
                 {
-                    EmployeeInstance = other;
-                    CurrentEmployee = String.Format("{0} {1}", other.FirstName, other.LastName);
-                    _currentEmployeeId = other.EmployeeId;
+                    EmployeeInstance = employee;
+                    CurrentEmployee = String.Format("{0} {1}", employee.FirstName, employee.LastName);
+                    _currentEmployeeId = employee.EmployeeId;
                     // The login is saved only after a successful service login, so a failed
                     // attempt never overwrites the stored name.
                     SaveLogin();
@@ -2000,7 +1991,7 @@ namespace ClerkLibrary.ViewModel
                     // four upload settings must exist in the exe config.
                     Task.Factory.StartNew(() =>
                         {
-                            System.Threading.Thread.Sleep(5000);
+                            Thread.Sleep(5000);
                             var Configuration = ConfigurationManager.OpenExeConfiguration(Assembly.GetExecutingAssembly().Location);
                             string OrganisationGuid = Configuration.AppSettings.Settings["OrganisationGuid"].Value;
                             string Host = Configuration.AppSettings.Settings["Host"].Value;
@@ -2718,11 +2709,11 @@ namespace ClerkLibrary.ViewModel
                 var dialogWindow = new SuspendForTimeDialog(Resources.TimeSuspendServiceDlgTitle);
                 if (!Convert.ToBoolean(dialogWindow.ShowDialog())) return;
 
-                int suspendTimout;
-                int.TryParse(dialogWindow.textBoxTime.Text, out suspendTimout);
+                int suspendTimeout;
+                int.TryParse(dialogWindow.textBoxTime.Text, out suspendTimeout);
 
                 ActionService.Instance().SuspendJobForTime(PlaceInfo.ServiceCenterId, PlaceInfo.WorkPlaceId,
-                                                           CurrentCustomer.JobGuid, dialogWindow.textBoxDropReason.Text, suspendTimout * MinProcessingInterval);
+                                                           CurrentCustomer.JobGuid, dialogWindow.textBoxDropReason.Text, suspendTimeout * MinProcessingInterval);
 
                 WorkPlaceState = WorkPlaceState.Idle;
                 OnRequestFocus(null);
@@ -2758,9 +2749,9 @@ namespace ClerkLibrary.ViewModel
                 var dialogWindow = new SelectSuspendedJobDialog(Resources.CallSuspendService, joblist);
                 if (!Convert.ToBoolean(dialogWindow.ShowDialog())) return;
 
-                var js = (Job)dialogWindow.jobList.SelectedItem;
+                var suspendedJob = (Job)dialogWindow.jobList.SelectedItem;
                 CurrentCustomer = ActionService.Instance().ResumeSuspendedJob(PlaceInfo.ServiceCenterId,
-                                                                              PlaceInfo.WorkPlaceId, js.JobGuid);
+                                                                              PlaceInfo.WorkPlaceId, suspendedJob.JobGuid);
                 RaisePropertyChanged(() => CurrentCustomer);
                 WorkPlaceState = WorkPlaceState.Processing;
                 OnRequestFocus(null);
@@ -3409,8 +3400,7 @@ namespace ClerkLibrary.ViewModel
             try
             {
                 var configuration = ConfigurationManager.OpenExeConfiguration(Assembly.GetExecutingAssembly().Location);
-                string login = configuration.AppSettings.Settings["UserLogin"].Value;
-                return login;
+                return configuration.AppSettings.Settings["UserLogin"].Value;
             }
             catch
             {
@@ -3481,7 +3471,7 @@ namespace ClerkLibrary.ViewModel
 
             if (e.Mode == Microsoft.Win32.PowerModes.Resume)
             {
-                Employee em;
+                Employee employee;
                 int state = -1;
                 // Polls once a second with no limit until the server returns a state. The calling
                 // thread blocks until then.
@@ -3497,15 +3487,15 @@ namespace ClerkLibrary.ViewModel
                     // exception is not caught here.
                     do
                     {
-                        em = ActionService.Instance().Login(PlaceInfo.ServiceCenterId,
+                        employee = ActionService.Instance().Login(PlaceInfo.ServiceCenterId,
                                                                           PlaceInfo.WorkPlaceId, _login, _password);
-                        if (em == null)
+                        if (employee == null)
                         {
                             Thread.Sleep(1000);
                         }
-                    } while (em == null);
-                    CurrentEmployee = String.Format("{0} {1}", em.FirstName, em.LastName);
-                    _currentEmployeeId = em.EmployeeId;
+                    } while (employee == null);
+                    CurrentEmployee = String.Format("{0} {1}", employee.FirstName, employee.LastName);
+                    _currentEmployeeId = employee.EmployeeId;
                     WorkPlaceState = WorkPlaceState.Idle;
                     CheckForUncompleted = true;
                 }
