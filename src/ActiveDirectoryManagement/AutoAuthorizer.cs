@@ -84,7 +84,7 @@ namespace ClerkLibrary.ActiveDirectoryManagement
        /// <returns>Статус авторизации</returns>
         public bool Authorize(string[] queueSystemRoles, int[] systemRoleIds, string host, string port, out int postId)
         {
-            bool flag = false;
+            bool authorized = false;
             postId = -1;
             // The helper is rebuilt from host and port only when helper or details are null;
             // otherwise the passed host and port are ignored.
@@ -112,7 +112,7 @@ namespace ClerkLibrary.ActiveDirectoryManagement
                 else
                     postId = this.GetRoleId(queueSystemRoles, systemRoleIds, identicRoles[0]);
                 // Never returns false: the result is either true with a post id or an exception.
-                flag = true;
+                authorized = true;
             }
             else
             {
@@ -120,7 +120,7 @@ namespace ClerkLibrary.ActiveDirectoryManagement
                 // false result.
                 throw new AccessRightsException("Namespace ManagementAD, class AutoAuthorizer, method Authorize");
             }
-            return flag;
+            return authorized;
         }
         /// <summary>
         /// Детали пользователя AD

@@ -376,7 +376,7 @@ namespace ClerkLibrary.Common
             }
             catch (Exception e)
             {
-                throw new Exception(string.Format("Произошла ошибка при попытке начать предоставление следующей услуги."), e);
+                throw new Exception("Произошла ошибка при попытке начать предоставление следующей услуги.", e);
             }
         }
 

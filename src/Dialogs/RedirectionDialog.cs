@@ -71,7 +71,7 @@ namespace ClerkLibrary.Dialogs
                                                          // dropping the current workplace.
                                                          var workplaces =
                                                              ActionService.Instance().GetAllWorkplaces(this._currentWorkPlace.ServiceCenterId)
-                                                                          .Where(wp => !(wp.WorkPlaceId == _currentWorkPlace.WorkPlaceId)).OrderBy(emp => emp.WorkPlaceId);
+                                                                          .Where(wp => !(wp.WorkPlaceId == _currentWorkPlace.WorkPlaceId)).OrderBy(wp => wp.WorkPlaceId);
 
                                                          if (workplaces.Count() == 0)
                                                          {
@@ -193,7 +193,7 @@ namespace ClerkLibrary.Dialogs
             // Проверяем, есть ли на событие подписчики.	  
             if (handler != null)
             {
-                // Cообщаем всем подписчикам об изменении значения							   	  
+                // Сообщаем всем подписчикам об изменении значения							   	  
                 // конкретного свойства текущего объекта		
                 handler(this, new PropertyChangedEventArgs(propertyName));
             }
@@ -234,7 +234,7 @@ namespace ClerkLibrary.Dialogs
                 return;
             }
 
-            int workPlaceId = ((WorkPlace)((ComboBox)sender).SelectedItem).WorkPlaceId;
+            int workPlaceId = ((WorkPlace)comboBox.SelectedItem).WorkPlaceId;
             try
             {
                 jobList.ItemsSource = ActionService.Instance().GetJobsForWorkplace(this._currentWorkPlace.ServiceCenterId, workPlaceId, this._customerTypeId).Where(j => j.CanProcess);
@@ -267,7 +267,7 @@ namespace ClerkLibrary.Dialogs
                 return;
             }
 
-            int employeeId = ((EmployeeInfo)((ComboBox)sender).SelectedItem).EmployeeId;
+            int employeeId = ((EmployeeInfo)comboBox.SelectedItem).EmployeeId;
             try
             {
                 jobList.ItemsSource = ActionService.Instance().GetJobsForEmployee(this._currentWorkPlace.ServiceCenterId, employeeId, this._customerTypeId).Where(j => j.CanProcess);

@@ -12,7 +12,7 @@ namespace ClerkLibrary.Logging
     /// </summary>
     public class Logger
     {
-        private ClerkWindowVM _vmb;
+        private ClerkWindowVM _viewModel;
 
         /// <summary>
         /// The view model passed here is ignored. Log reads it only after InitLog has stored it;
@@ -37,7 +37,7 @@ namespace ClerkLibrary.Logging
             catch
             {
             }
-            _vmb = vm;
+            _viewModel = vm;
         }
         
         [Conditional("DEBUG")]
@@ -50,7 +50,7 @@ namespace ClerkLibrary.Logging
                     string s = string.Format("{0} *** {1}", DateTime.Now.TimeOfDay, info);
                     // Padding to 80 characters lines the workplace state up under the header's
                     // last column.
-                    sw.WriteLine(s.PadRight(80) +  _vmb.WorkPlaceState.ToString());                    
+                    sw.WriteLine(s.PadRight(80) +  _viewModel.WorkPlaceState.ToString());                    
                 }
             }
             catch

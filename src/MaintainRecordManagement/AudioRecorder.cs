@@ -113,8 +113,8 @@ namespace ClerkLibrary.MaintainRecordManagement
             {
                 // Checks that Media Foundation offers an AAC encoder for 44.1 kHz mono before the
                 // microphone is opened. A null result means the recording cannot be converted.
-                var mt = MediaFoundationEncoder.SelectMediaType(AudioSubtypes.MFAudioFormat_AAC, new WaveFormat(44100, 1), 0);   //encoding settings
-                if (mt != null)
+                var mediaType = MediaFoundationEncoder.SelectMediaType(AudioSubtypes.MFAudioFormat_AAC, new WaveFormat(44100, 1), 0);   //encoding settings
+                if (mediaType != null)
                 {
                     _waveSource = new WaveInEvent { WaveFormat = new WaveFormat(44100, 1) };
                     // The device check comes before the writer is created, so no empty WAV file is
@@ -186,9 +186,8 @@ namespace ClerkLibrary.MaintainRecordManagement
 
                         if ((_bufferFileName.Contains(".mp4")) && GetOSInfo().Equals("7"))
                         {
-                            var fileFromMp4 = _bufferFileName;
                             var newFile = _bufferFileName.Replace(".mp4", ".aac");
-                            File.Move(fileFromMp4, newFile);
+                            File.Move(_bufferFileName, newFile);
                             _bufferFileName = newFile;
                         }
 
@@ -228,7 +227,7 @@ namespace ClerkLibrary.MaintainRecordManagement
 
             // Groups files by name without extension, which is the job guid, so the .wav and .aac
             // of one session are handled together.
-            var fileSets = allFiles.GroupBy(@file => Path.GetFileNameWithoutExtension(@file));
+            var fileSets = allFiles.GroupBy(file => Path.GetFileNameWithoutExtension(file));
 
             using (var client = new WebClient())
             {
@@ -241,19 +240,12 @@ namespace ClerkLibrary.MaintainRecordManagement
                                                                                      srvCenterId);
                 if (!onOperatorLogin)
                 {
-                    try
-                    {
-                        client.UploadFileCompleted += OnFileUploadCompleted;
-                        client.UploadProgressChanged += OnUploadProgressChanged;
-                        // The files of this session go with the upload, since a new recording may
-                        // have replaced the fields by the time it completes.
-                        client.UploadFileAsync(new Uri(completeUploadUrl), null, _bufferFileName, new[] { _bufferFileName, _wavBufferFilePath });
-                    }
-                    catch (Exception)
-                    {
-                        // Passed on to EndRecording, which shows it.
-                        throw;
-                    }
+                    // A failure to start the upload is passed on to EndRecording, which shows it.
+                    client.UploadFileCompleted += OnFileUploadCompleted;
+                    client.UploadProgressChanged += OnUploadProgressChanged;
+                    // The files of this session go with the upload, since a new recording may
+                    // have replaced the fields by the time it completes.
+                    client.UploadFileAsync(new Uri(completeUploadUrl), null, _bufferFileName, new[] { _bufferFileName, _wavBufferFilePath });
                 }
                 else
                 {
@@ -267,11 +259,11 @@ namespace ClerkLibrary.MaintainRecordManagement
                             try
                             {
                                 client.UploadFile(new Uri(completeUploadUrl), file);
-                                foreach (var fileFromGroupT in fileGroup)
+                                foreach (var fileFromGroup in fileGroup)
                                 {
                                     // Deletion is reached only after UploadFile returned without
                                     // an exception, so a failed upload keeps its files.
-                                    File.Delete(fileFromGroupT);
+                                    File.Delete(fileFromGroup);
                                 }
                             }
                             catch

@@ -28,8 +28,7 @@ namespace ClerkLibrary.Equipment.Helpers
                 ser.WriteObject(stream, entity);
                 jsonObjectBytes = stream.ToArray();
             }
-            string __result = Encoding.UTF8.GetString(jsonObjectBytes, 0, jsonObjectBytes.Length);
-            return __result;
+            return Encoding.UTF8.GetString(jsonObjectBytes, 0, jsonObjectBytes.Length);
         }
 
         /// <summary>
@@ -40,14 +39,14 @@ namespace ClerkLibrary.Equipment.Helpers
         /// <returns>deserialized object</returns>
         public static T Deserialize<T>(string json) where T : class
         {
-            object __result;
+            object result;
             // A null json string throws here, before any deserialization.
             using (MemoryStream stream = new MemoryStream(Encoding.UTF8.GetBytes(json)))
             {
                 var ser = new DataContractJsonSerializer(typeof(T));
-                __result = ser.ReadObject(stream);
+                result = ser.ReadObject(stream);
             }
-            return __result as T;
+            return result as T;
         }
     }
 }
